@@ -1,0 +1,8 @@
+namespace Offcut.Logic.Core;
+
+public enum DimensionNotation
+{
+    MixedFractions,
+    Millimeters,
+    DecimalInches,
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace Offcut.Logic.Core.Persistence;
+
+/// <summary>Fixed variable asset file: {"formatVersion":1,"tools":[...]}</summary>
+public sealed class OffcutShopToolsDocument
+{
+    public const int CurrentFormatVersion = 1;
+
+    public int FormatVersion { get; set; } = CurrentFormatVersion;
+
+    public List<ShopToolRecord> Tools { get; set; } = new();
+}

@@ -27,8 +27,8 @@ internal static class InchInput
 
     public static string FormatHint() => DimensionNotationStore.Current switch
     {
-        DimensionNotation.Metric => "Enter dimensions in mm (e.g. 1219).",
-        DimensionNotation.Decimal => "Enter dimensions in decimal inches (e.g. 48.5).",
+        DimensionNotation.Millimeters => "Enter dimensions in mm (e.g. 1219).",
+        DimensionNotation.DecimalInches => "Enter dimensions in decimal inches (e.g. 48.5).",
         _ => "Enter dimensions in inches — whole, fraction (7/16), or mixed (48-1/2).",
     };
 }

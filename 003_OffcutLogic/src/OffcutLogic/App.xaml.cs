@@ -14,7 +14,7 @@ public partial class App : Application
         license.Initialize();
         while (!license.CanLaunch())
         {
-            var act = new ActivationWindow(standalone: true)
+            var act = new ActivationWindow(mandatoryGate: true)
             {
                 WindowStartupLocation = WindowStartupLocation.CenterScreen,
                 ShowInTaskbar = true

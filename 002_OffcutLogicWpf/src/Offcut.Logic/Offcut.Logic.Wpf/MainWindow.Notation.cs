@@ -86,8 +86,8 @@ namespace Offcut.Logic
         {
             var sizeLabel = DimensionNotationStore.Current switch
             {
-                DimensionNotation.Millimetres => "Thickness × Width × Length (mm)",
-                DimensionNotation.Decimal => "Thickness × Width × Length (in)",
+                DimensionNotation.Millimeters => "Thickness × Width × Length (mm)",
+                DimensionNotation.DecimalInches => "Thickness × Width × Length (in)",
                 _ => "Thickness × Width × Length (in)"
             };
 
@@ -167,8 +167,8 @@ namespace Offcut.Logic
 
             var rackKind = TryReadKind(RackKindCombo, out var rk) ? rk : OffcutStockKind.Sheet;
             var needKind = TryReadKind(NeedKindCombo, out var nk) ? nk : OffcutStockKind.Sheet;
-            var rackShop = TryReadSheetShop(RackSheetShopCombo, out var rs) ? rs : SheetShopType.Shop;
-            var needShop = TryReadSheetShop(NeedSheetShopCombo, out var ns) ? ns : SheetShopType.Shop;
+            var rackShop = TryReadSheetShop(RackSheetShopCombo, out var rs) ? rs : SheetShopType.Builder;
+            var needShop = TryReadSheetShop(NeedSheetShopCombo, out var ns) ? ns : SheetShopType.Builder;
             UpdateSheetShopVisibility(rackKind, RackSheetShopLabel, RackSheetShopCombo);
             UpdateSheetShopVisibility(needKind, NeedSheetShopLabel, NeedSheetShopCombo);
             UpdateFullSheetVisibility(rackKind, RackFullSheetLabel, RackFullSheetCombo);
@@ -202,12 +202,12 @@ namespace Offcut.Logic
 
         private static bool TryReadSheetShop(ComboBox? combo, out SheetShopType shop)
         {
-            shop = SheetShopType.Shop;
+            shop = SheetShopType.Builder;
             if (combo == null || combo.SelectedItem is not ComboBoxItem item)
                 return false;
             shop = item.Content?.ToString() == "Cabinet"
                 ? SheetShopType.Cabinet
-                : SheetShopType.Shop;
+                : SheetShopType.Builder;
             return true;
         }
 

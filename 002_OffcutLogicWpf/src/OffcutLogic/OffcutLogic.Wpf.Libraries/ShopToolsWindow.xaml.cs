@@ -276,7 +276,7 @@ public partial class ShopToolsWindow : Window
             .Select(c => new CategoryComboItem(c, ShopToolCategories.Label(c)))
             .ToList();
         CategoryCombo.ItemsSource = items;
-        CategoryCombo.SelectedValue = ShopToolCategory.Drill;
+        CategoryCombo.SelectedValue = ShopToolCategory.Cordless;
         RefreshBrandEntry();
         UpdateCustomTypeVisibility();
     }
@@ -316,7 +316,7 @@ public partial class ShopToolsWindow : Window
     private ShopToolCategory ReadSelectedCategory() =>
         CategoryCombo.SelectedValue is ShopToolCategory category
             ? category
-            : ShopToolCategory.Drill;
+            : ShopToolCategory.Cordless;
 
     private sealed class CategoryComboItem
     {

@@ -47,7 +47,7 @@ internal static class DimensionNotationUi
             return true;
         }
 
-        notation = DimensionNotation.Imperial;
+        notation = DimensionNotation.MixedFractions;
         return false;
     }
 
@@ -81,7 +81,7 @@ internal static class DimensionNotationUi
             return true;
         }
 
-        notation = DimensionNotation.Imperial;
+        notation = DimensionNotation.MixedFractions;
         return false;
     }
 }

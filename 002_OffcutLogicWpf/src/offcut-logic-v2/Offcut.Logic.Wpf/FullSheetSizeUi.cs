@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using Offcut.Logic.Core;
+using Offcut.Logic.Services;
 using ComboBoxItem = System.Windows.Controls.ComboBoxItem;
 
 namespace Offcut.Logic;
@@ -17,18 +18,18 @@ internal static class FullSheetSizeUi
         });
         combo.Items.Add(new ComboBoxItem
         {
-            Content = FullSheetSizes.Label(FullSheetSize.Ply4X8),
-            Tag = FullSheetSize.Ply4X8,
+            Content = FullSheetSizes.Label(FullSheetSize.Size4x8),
+            Tag = FullSheetSize.Size4x8,
         });
         combo.Items.Add(new ComboBoxItem
         {
-            Content = FullSheetSizes.Label(FullSheetSize.Mdf49X98),
-            Tag = FullSheetSize.Mdf49X98,
+            Content = FullSheetSizes.Label(FullSheetSize.Size4x10),
+            Tag = FullSheetSize.Size4x10,
         });
         combo.Items.Add(new ComboBoxItem
         {
-            Content = FullSheetSizes.Label(FullSheetSize.Particle5X10),
-            Tag = FullSheetSize.Particle5X10,
+            Content = FullSheetSizes.Label(FullSheetSize.Size4x12),
+            Tag = FullSheetSize.Size4x12,
         });
         combo.SelectedIndex = 0;
     }

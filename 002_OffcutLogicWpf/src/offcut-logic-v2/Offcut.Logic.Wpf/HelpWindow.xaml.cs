@@ -23,7 +23,7 @@ namespace Offcut.Logic
 
         private void EnterKeyButton_OnClick(object sender, RoutedEventArgs e)
         {
-            var win = new ActivationWindow(forceBlockingActivation: false)
+            var win = new ActivationWindow(mandatoryGate: false)
             {
                 Owner = this
             };

@@ -35,13 +35,13 @@ public static class MaterialPicker
 
     public static SheetShopType InferSheetShop(string materialName, OffcutStockKind kind)
     {
-        if (kind != OffcutStockKind.ConstructionSheetStock)
-            return SheetShopType.ApaPly;
+        if (kind != OffcutStockKind.Sheet)
+            return SheetShopType.Builder;
 
         var name = materialName.Trim();
-        var inPly = MaterialCatalog.ForPicker(OffcutStockKind.ConstructionSheetStock, SheetShopType.Ply)
+        var inPly = MaterialCatalog.ForPicker(OffcutStockKind.Sheet, SheetShopType.Cabinet)
             .Any(p => string.Equals(p.DisplayName, name, StringComparison.OrdinalIgnoreCase));
-        return inPly ? SheetShopType.Ply : SheetShopType.ApaPly;
+        return inPly ? SheetShopType.Cabinet : SheetShopType.Builder;
     }
 
     public static void ApplyMaterialSelection(ComboBox combo, TextBox customBox, string materialName)

@@ -10,7 +10,7 @@ public static class DimensionNotationStore
 {
     private static readonly JsonSerializerOptions JsonOpt = new() { PropertyNameCaseInsensitive = true };
 
-    public static DimensionNotation Current { get; private set; } = DimensionNotation.FeetInches;
+    public static DimensionNotation Current { get; private set; } = DimensionNotation.MixedFractions;
 
     public static event Action? Changed;
 

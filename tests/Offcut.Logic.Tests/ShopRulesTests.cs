@@ -1,3 +1,4 @@
+using System.Globalization;
 using Offcut.Logic.Core;
 using Offcut.Logic.Core.Materials;
 
@@ -25,6 +26,25 @@ public sealed class ShopRulesTests
     {
         Assert.True(DimensionConvert.TryParse(text, notation, out var parsed));
         Assert.Equal(inches, parsed, 6);
+    }
+
+    [Fact]
+    public void Millimeters_read_back_where_the_decimal_separator_is_a_comma()
+    {
+        var before = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            var text = DimensionConvert.Format(48, DimensionNotation.Millimeters);
+            Assert.True(DimensionConvert.TryParse(text, DimensionNotation.Millimeters, out var parsed));
+            Assert.Equal(48, parsed, 6);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = before;
+        }
     }
 
     [Fact]

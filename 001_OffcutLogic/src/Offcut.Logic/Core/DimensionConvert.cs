@@ -31,7 +31,7 @@ public static class DimensionConvert
         return notation switch
         {
             DimensionNotation.Millimeters =>
-                $"{Math.Round(inches * MmPerInch, 1):0.#}",
+                Math.Round(inches * MmPerInch, 1).ToString("0.#", CultureInfo.InvariantCulture),
             DimensionNotation.DecimalInches =>
                 Math.Round(inches, 4).ToString("0.####", CultureInfo.InvariantCulture),
             _ => ToMixedFraction(inches, DefaultFractionDenominator)

@@ -54,9 +54,9 @@ public partial class ShopToolsWindow : Window
             LoadFromPath(path, quiet: true);
             _filePath = path;
         }
-        catch
+        catch (Exception ex)
         {
-            _filePath = path;
+            ShowError(ex);
         }
     }
 

@@ -184,8 +184,8 @@ public static class OffcutPersistenceIO
     {
         Id = record.Id == Guid.Empty ? Guid.NewGuid() : record.Id,
         Category = ShopToolCategories.Normalize(
-            Enum.IsDefined(typeof(ShopToolCategory), (ShopToolCategory)record.Category)
-                ? (ShopToolCategory)record.Category
+            Enum.IsDefined(typeof(ShopToolCategory), record.Category)
+                ? record.Category
                 : ShopToolCategory.HandTools),
         CustomTypeName = record.CustomTypeName,
         Brand = record.Brand,

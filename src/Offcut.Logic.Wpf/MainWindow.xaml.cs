@@ -144,7 +144,7 @@ namespace Offcut.Logic
             var dlg = new Microsoft.Win32.OpenFileDialog
             {
                 Title = "Open Offcuts",
-                Filter = "Offcut Logic offcuts (*.woffcut-rack.json)|*.woffcut-rack.json|JSON (*.json)|*.json"
+                Filter = OffcutPersistenceIO.RackFilter
             };
             if (dlg.ShowDialog() != true)
                 return;
@@ -184,7 +184,7 @@ namespace Offcut.Logic
             var dlg = new Microsoft.Win32.SaveFileDialog
             {
                 Title = "Save Offcuts",
-                Filter = "Offcut Logic offcuts (*.woffcut-rack.json)|*.woffcut-rack.json|JSON (*.json)|*.json",
+                Filter = OffcutPersistenceIO.RackFilter,
                 FileName = "shop-offcuts.woffcut-rack.json"
             };
             if (dlg.ShowDialog() != true)
@@ -205,7 +205,7 @@ namespace Offcut.Logic
             var dlg = new Microsoft.Win32.OpenFileDialog
             {
                 Title = "Open New Job Parts",
-                Filter = "Offcut Logic new job parts (*.woffcut-job.json)|*.woffcut-job.json|JSON (*.json)|*.json"
+                Filter = OffcutPersistenceIO.JobFilter
             };
             if (dlg.ShowDialog() != true)
                 return;
@@ -247,7 +247,7 @@ namespace Offcut.Logic
             var dlg = new Microsoft.Win32.SaveFileDialog
             {
                 Title = "Save New Job Parts",
-                Filter = "Offcut Logic new job parts (*.woffcut-job.json)|*.woffcut-job.json|JSON (*.json)|*.json",
+                Filter = OffcutPersistenceIO.JobFilter,
                 FileName = string.IsNullOrWhiteSpace(_job.JobName)
                     ? "job-needs.woffcut-job.json"
                     : SanitizeFileName(_job.JobName) + ".woffcut-job.json"

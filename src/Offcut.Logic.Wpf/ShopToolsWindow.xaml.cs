@@ -193,7 +193,7 @@ public partial class ShopToolsWindow : Window
         var dlg = new OpenFileDialog
         {
             Title = "Open Tool Inventory",
-            Filter = "Tool Inventory (*.woffcut-tools.json)|*.woffcut-tools.json|JSON (*.json)|*.json"
+            Filter = OffcutPersistenceIO.ShopToolsFilter
         };
         if (dlg.ShowDialog() != true)
             return;
@@ -237,7 +237,7 @@ public partial class ShopToolsWindow : Window
         var dlg = new SaveFileDialog
         {
             Title = "Save Tool Inventory",
-            Filter = "Tool Inventory (*.woffcut-tools.json)|*.woffcut-tools.json|JSON (*.json)|*.json",
+            Filter = OffcutPersistenceIO.ShopToolsFilter,
             FileName = "shop-tools.woffcut-tools.json"
         };
         if (dlg.ShowDialog() != true)

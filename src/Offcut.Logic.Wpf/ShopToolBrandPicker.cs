@@ -6,7 +6,7 @@ namespace Offcut.Logic;
 
 internal static class ShopToolBrandPicker
 {
-    private const string CustomBrandChoice = "Custom…";
+    private const string CustomBrandChoice = ShopToolBrandCatalog.CustomLabel;
 
     public static void Refresh(ShopToolCategory category, ComboBox brandCombo, TextBox brandBox, TextBox brandCustomBox)
     {

@@ -5,7 +5,7 @@ using Offcut.Logic.Core;
 
 namespace Offcut.Logic.Services;
 
-/// <summary>Local display preference for dimension notation (feet-inches default).</summary>
+/// <summary>Local display preference for dimension notation (inch fractions default).</summary>
 public static class DimensionNotationStore
 {
     private static readonly JsonSerializerOptions JsonOpt = new() { PropertyNameCaseInsensitive = true };

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Offcut.Logic.Core;
 
-/// <summary>Dummy Fixed Variable Assets rows for UI and demos — not saved unless the user saves the file.</summary>
+/// <summary>Dummy Tool Inventory rows for UI and demos — not saved unless the user saves the file.</summary>
 public static class ShopToolSampleData
 {
     public static IReadOnlyList<ShopToolEntry> CreateDemoList() =>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Offcut.Logic.Core.Persistence;
 
-/// <summary>Fixed variable asset file: {"formatVersion":1,"tools":[...]}</summary>
+/// <summary>Tool Inventory file: {"formatVersion":1,"tools":[...]}</summary>
 public sealed class OffcutShopToolsDocument
 {
     public const int CurrentFormatVersion = 1;

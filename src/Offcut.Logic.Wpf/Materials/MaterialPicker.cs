@@ -39,9 +39,9 @@ public static class MaterialPicker
             return SheetShopType.Builder;
 
         var name = materialName.Trim();
-        var inPly = MaterialCatalog.ForPicker(OffcutStockKind.Sheet, SheetShopType.Cabinet)
+        var isCabinetSheet = MaterialCatalog.ForPicker(OffcutStockKind.Sheet, SheetShopType.Cabinet)
             .Any(p => string.Equals(p.DisplayName, name, StringComparison.OrdinalIgnoreCase));
-        return inPly ? SheetShopType.Cabinet : SheetShopType.Builder;
+        return isCabinetSheet ? SheetShopType.Cabinet : SheetShopType.Builder;
     }
 
     public static void ApplyMaterialSelection(ComboBox combo, TextBox customBox, string materialName)

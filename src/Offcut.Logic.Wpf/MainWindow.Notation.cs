@@ -361,7 +361,7 @@ namespace Offcut.Logic
                 var lineCount = doc.Pieces.Count;
                 var totalQty = doc.Pieces.Sum(p => p.Quantity);
                 var title = string.IsNullOrWhiteSpace(jobLine.JobName)
-                    ? $"{doc.SourceProduct}"
+                    ? doc.SourceProduct
                     : $"{jobLine.JobName.Trim()} — {doc.SourceProduct}";
                 JobLabel.Text = $"Verified import: {lineCount} line(s), {totalQty} pieces — {title}";
                 MainTabs.SelectedIndex = 1;

@@ -55,7 +55,7 @@ public static class OffcutPrintService
         if (!string.IsNullOrWhiteSpace(job.SiteAddress)) jobParts.Add(job.SiteAddress.Trim());
         var heading = jobParts.Count == 0
             ? "New Job Parts"
-            : $"{string.Join(" · ", jobParts)}";
+            : string.Join(" · ", jobParts);
         var totalQty = pieces.Sum(p => p.Quantity);
         var subhead = $"{pieces.Count} line(s), {totalQty} pieces — {job.ReportDate:MMMM d, yyyy} — dimensions: {unitLabel}";
 
